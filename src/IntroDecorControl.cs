@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class IntroDecorControl : MonoBehaviour {
+	
+	public Light light;
+	private float count;
+	private float lightTimeOut=0.1f;
+	private float i=6f;
+	
+	// Update is called once per frame
+	void Update () {
+		// Every 0.025 to 0.1 s a new target intensity of 3 to 6.5 is picked, and the light eases
+		// toward it, giving a flicker.
+		count += Time.deltaTime;
+		if(count>=lightTimeOut)
+		{
+			count = 0;
+			lightTimeOut = Random.Range(0.025f, 0.1f);
+			i = Random.Range(3f, 6.5f);
+		}
+		light.intensity = Mathf.Lerp(light.intensity, i, 20f * Time.deltaTime);
+	}
+}

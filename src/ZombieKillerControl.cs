@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ZombieKillerControl : MonoBehaviour {
+
+    void OnTriggerEnter(Collider other)
+    {
+        other.transform.root.gameObject.SetActive(false);
+    }
+
+}
