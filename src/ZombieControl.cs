@@ -183,12 +183,12 @@ public class ZombieControl : MonoBehaviour {
 	
 	bool attack;
 	/// <summary>
-	/// Returns 9999 when dead or not in PLAY, so callers treat the player as far away. Within 9
+	/// Returns 9999 when dead or the player is not LIVE, so callers treat the player as far away. Within 9
 	/// units IsAttack is set on every call, but the sound plays once per init.
 	/// </summary>
 	float attackControl(Vector3 playerPos)
 	{
-		if(isDeath || PlayerCameraControl.currentState != PlayerCameraState.PLAY)
+		if(isDeath || PlayerCameraControl.currentState != PlayerCameraControl.State.LIVE)
 			return 9999;
 		
 		float dist = Vector3.Distance(trans.position, playerPos);
@@ -251,7 +251,7 @@ public class ZombieControl : MonoBehaviour {
 			{
 				if(currentRoadMarker.index == 0)
 				{
-					currentRoadMarker.index = currentRoadMarkerGroup.markerCount-1;
+					currentRoadMarker = currentRoadMarkerGroup.roadMarkers[currentRoadMarkerGroup.markerCount-1];
 				}
 				else
 				{
