@@ -113,7 +113,7 @@ public class GameOverMenuControl : MonoBehaviour {
 			GameData.bestScore=score;
 			
 			if(GameData.isSocialEnabled){				
-				PlayGameServices.submitScore("LEADERBOARD_ID",score);
+				PlayGameServices.submitScore(GooglePlusHelper.LEADERBOARD,score);
 			}
 			
 		}else{

@@ -247,6 +247,7 @@ public class MainMenuControl : MonoBehaviour {
 	/// </summary>
 	void OnApplicationPause (bool isPaused) {		
 		if (!isPaused && isFacebookLiked) {
+			isFacebookLiked = false;
 			fbLikeButton.SetActive (false);
 			PlayerPrefs.SetInt("isFbLiked", 1);
 			GameData.earnedCredit+=1000;

@@ -40,6 +40,22 @@ public abstract class GameTest : IDisposable
 		UnityEngine.Random.InitState(7);
 	}
 
+	/// <summary>A later launch, in the main menu; the first visit's sign-in is done unless asked.</summary>
+	protected void MainMenu(params string[] saved)
+	{
+		Start(new[] { "isFirstStart=1", "IsFirstMainMenu=1" }.Concat(saved).ToArray());
+		Do("run 1");
+	}
+
+	/// <summary>From the main menu into a run, with no boosts.</summary>
+	protected void Playing(params string[] saved)
+	{
+		MainMenu(saved);
+		Do("click MainMenu loadGame", "run 2", "click PlaySelectionsPanel startButtonClick", "run 1");
+	}
+
+	protected static bool Shown(string panel) => Host.Show().Split('\n').Contains(panel);
+
 	protected void Do(params string[] commands)
 	{
 		foreach (string c in commands) Host.Execute(c);
