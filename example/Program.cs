@@ -145,6 +145,7 @@ public static class Program
 		Console.WriteLine("saved values: " + prefs);
 		Console.WriteLine(Host.Help);
 		Host.Start(prefs);
+		Console.Write(Host.Show());
 		string line;
 		while ((line = Console.ReadLine()) != null)
 		{

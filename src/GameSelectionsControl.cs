@@ -75,8 +75,6 @@ public class GameSelectionsControl : MonoBehaviour {
 		if (GameData.isSound) {
 			audioMixer.SetFloat ("SoundFxVolume", 0f);
 		}
-
-		calcPrice ();
 	}
 
 

@@ -112,10 +112,27 @@ public class PlayTests : GameTest
 		Assert.Equal(GameState.PLAY, GameStates.currentState);
 		Assert.True(GameIstatistics.distance > 300f);
 		Assert.True(Engine.Objects.Count(g => g.GetComponent<ZombieControl>()) < GameIstatistics.distance / 11f);
-		Assert.Contains(Engine.Objects, g => g.name == "AmmoBox(Clone)");
 		Assert.Contains(Engine.Objects, g => g.name.StartsWith("Boards"));
 		Assert.Contains(Engine.Objects, g => g.name == "Wall(Clone)");
 		Assert.Contains(Engine.Objects, g => g.name == "Barrel(Clone)" || g.name == "Car(Clone)");
+	}
+
+	float DistanceAtFirstCrate()
+	{
+		float start = GameIstatistics.distance;
+		for (int f = 0; f < 3000 && !Engine.Objects.Any(g => g.name == "AmmoBox(Clone)"); f += 10) Survive(10);
+		Assert.Equal(GameState.PLAY, GameStates.currentState);
+		return GameIstatistics.distance - start;
+	}
+
+	[Fact]
+	public void TheCratesBoostBringsTheFirstCrateSooner()
+	{
+		Playing();
+		float normal = DistanceAtFirstCrate();
+		Playing("earnedCredit=100", "isMoreCrates=1");
+		Assert.True(GameSelectionsControl.isMoreCrates);
+		Assert.True(DistanceAtFirstCrate() < normal - 40f);
 	}
 
 	[Fact]
