@@ -85,10 +85,10 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool isPlaying { get; private set; }
-		public AudioClip lastOneShot;
 		public void Play() => isPlaying = true;
 		public void Stop() => isPlaying = false;
-		public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+		// A one-shot sound mixes in and leaves the source's own clip and state alone.
+		public void PlayOneShot(AudioClip clip) { }
 	}
 
 	public class Camera : Behaviour

@@ -121,18 +121,17 @@ namespace UnityEngine
 			else obj.destroyed = true;
 		}
 
-		internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
+		internal static GameObject Instantiate(GameObject src, Vector3 position, Quaternion rotation)
 		{
-			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<Object, Object>();
 			GameObject copy = Clone(src, map);
 			copy.name = src.name + "(Clone)";
-			if (position.HasValue) copy.transform.position = position.Value;
-			if (rotation.HasValue) copy.transform.rotation = rotation.Value;
+			copy.transform.position = position;
+			copy.transform.rotation = rotation;
 			foreach (var pair in map.ToList())
 				if (pair.Key is Component from && !(from is Transform)) CopyFields(from, (Component)pair.Value, map);
 			Refresh(copy);
-			return original is GameObject ? copy : map[original];
+			return copy;
 		}
 
 		static GameObject Clone(GameObject src, Dictionary<Object, Object> map)
@@ -210,7 +209,6 @@ namespace UnityEngine
 		{
 			Time.deltaTime = FrameTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.frameCount++;
 			Input.BeginFrame();
 			StartPending();
 			if (Time.timeScale > 0f)

@@ -27,14 +27,9 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t = 0f) => Engine.Destroy(obj, t);
 		public static void DestroyObject(Object obj, float t = 0f) => Engine.Destroy(obj, t);
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-			go.transform.root.gameObject.keptOnLoad = true;
-		}
-		public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null);
+		public static void DontDestroyOnLoad(Object obj) => ((GameObject)obj).transform.root.gameObject.keptOnLoad = true;
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-			Engine.Instantiate(original, position, rotation);
+			Engine.Instantiate((GameObject)original, position, rotation);
 	}
 
 	public sealed class GameObject : Object
@@ -102,8 +97,8 @@ namespace UnityEngine
 		internal bool awoken, live, started;
 
 		public Transform transform => gameObject.transform;
-		public override string name { get => gameObject.name; set => gameObject.name = value; }
-		public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+		public override string name => gameObject.name;
+		public string tag => gameObject.tag;
 
 		public T GetComponent<T>() => gameObject.GetComponent<T>();
 		public T[] GetComponentsInChildren<T>() => transform.GetComponentsInChildren<T>();
@@ -175,7 +170,7 @@ namespace UnityEngine
 			set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
 		}
 
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 forward => rotation * Vector3.forward;
 
 		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Turn(Quaternion.Euler(eulers), relativeTo);
@@ -187,8 +182,7 @@ namespace UnityEngine
 			else rotation = q * rotation;
 		}
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-			position += relativeTo == Space.Self ? rotation * translation : translation;
+		public void Translate(Vector3 translation) => position += rotation * translation;
 
 		public void LookAt(Transform target) => LookAt(target.position);
 		public void LookAt(Vector3 worldPosition)

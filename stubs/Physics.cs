@@ -9,7 +9,6 @@ namespace UnityEngine
 	public abstract class Collider : Component
 	{
 		public bool isTrigger = true;
-		public bool enabled = true;
 		public Vector3 center = Vector3.zero;
 		internal Vector3 worldCenter => transform.TransformPoint(center);
 		internal abstract Vector3 ClosestPoint(Vector3 p);
@@ -86,7 +85,7 @@ namespace UnityEngine
 
 		static List<Collider> Colliders(int layerMask) =>
 			Engine.Live().Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
-				.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
+				.SelectMany(g => g.components.OfType<Collider>()).ToList();
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1) =>
 			SphereCast(origin, 0f, direction, out hitInfo, maxDistance, layerMask);

@@ -8,8 +8,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, A, D, Space, Escape }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { A, D, Space, Escape }
+	public enum TouchPhase { Began, Stationary }
 	public enum RuntimePlatform { LinuxPlayer, Android }
 
 	public struct Touch
@@ -21,8 +21,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime, time, timeScale = 1f;
-		public static int frameCount;
-		internal static void Reset() { deltaTime = time = 0f; timeScale = 1f; frameCount = 0; }
+		internal static void Reset() { deltaTime = time = 0f; timeScale = 1f; }
 	}
 
 	/// <summary>The host sets what the player holds; the scripts read it as the engine's Input.</summary>
