@@ -25,7 +25,8 @@ public static class Host
 		ToggleClicks.Clear();
 		Scenes.Register();
 		Engine.LoadScene(Scenes.First);
-		Run(1);
+		// The first scene's Start picks the next scene; one more frame starts that one too.
+		Run(2);
 	}
 
 	public static void Run(int frames)
