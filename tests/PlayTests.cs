@@ -322,5 +322,10 @@ public class PlayTests : GameTest
 		z.AIUpdate(z.transform.TransformPoint(Vector3.forward * 5f));
 		Assert.True(a.GetBool("IsAttack"));
 		Assert.True(z.GetComponent<AudioSource>().isPlaying);
+		RoadMarkerGroup group = Get<RoadMarkerGroup>("RoadGroup1");
+		z.transform.position = group.roadMarkers[0].transform.position;
+		z.init(group.roadMarkers[0], 0f);
+		Assert.Same(group.roadMarkers[13], z.currentRoadMarker);
+		Assert.Equal(0, group.roadMarkers[0].index);
 	}
 }
