@@ -16,7 +16,7 @@ public static partial class Scenes
 		return Engine.MakePrefab(go);
 	}
 
-	static GameObject Zombie(string name, GameObject dieHeadPs)
+	static GameObject Zombie(string name)
 	{
 		GameObject z = Obj(name);
 		z.tag = "zombie";
@@ -51,7 +51,7 @@ public static partial class Scenes
 		return b;
 	}
 
-	static GameObject Thrown(string name, PlayerControl pc, bool grenade)
+	static GameObject Thrown(string name, bool grenade)
 	{
 		GameObject t = Obj(name);
 		Collide<SphereCollider>(t, "Untagged").radius = 0.5f;
@@ -161,20 +161,21 @@ public static partial class Scenes
 		pc.dieArmPsPrefab = Effect("DieArmPs");
 		pc.dieBelPsPrefab = Effect("DieBelPs");
 		pc.explosionPs = Effect("ExplosionPs", 1.5f);
-		pc.explosionPs.AddComponent<BombLightControl>().bombLight = Add<Light>("BombLight", pc.explosionPs);
-		pc.explosionPs.GetComponent<BombLightControl>().bombLight.intensity = 8f;
+		Light bombLight = Add<Light>("BombLight", pc.explosionPs);
+		bombLight.intensity = 8f;
+		pc.explosionPs.AddComponent<BombLightControl>().bombLight = bombLight;
+		Engine.MakePrefab(pc.explosionPs);
 		pc.dyingHandsPrefab = Engine.MakePrefab(Obj("DyingHands"));
 		pc.gunPrefabs = new[]
 		{
 			Gun("Pistol", false, g => { g.maxBulletCount = 12; }),
 			Gun("Shotgun", true, g => { g.maxBulletCount = 8; g.bulletCoreCount = 5; g.damage = 0.35f; g.isStrongBullet = true; g.bulletXShiftCoef = 0.1f; g.isReloadNeeded = true; }),
 			Gun("Bat", false, g => { g.isFireGun = false; g.maxBulletCount = 10; g.bulletDistance = 2.5f; }),
-			Gun("Axe", false, g => { g.isFireGun = false; g.maxBulletCount = 5; g.throwDelay = 0.2f; g.throwableGunPrefab = Thrown("AxeThrown", pc, false); }),
-			Gun("Grenade", false, g => { g.isFireGun = false; g.maxBulletCount = 3; g.throwableGunPrefab = Thrown("GrenadeThrown", pc, true); }),
+			Gun("Axe", false, g => { g.isFireGun = false; g.maxBulletCount = 5; g.throwDelay = 0.2f; g.throwableGunPrefab = Thrown("AxeThrown", false); }),
+			Gun("Grenade", false, g => { g.isFireGun = false; g.maxBulletCount = 3; g.throwableGunPrefab = Thrown("GrenadeThrown", true); }),
 			Gun("Minigun", false, g => { g.maxBulletCount = 100; g.isRepeatFire = true; g.reFireDelay = 0.05f; g.damage = 0.5f; }),
 		};
-		GameObject dieHead = pc.dieHeadPsPrefab;
-		creator.zombiePrefabs = new[] { Zombie("Zombie1", dieHead), Zombie("Zombie2", dieHead) };
+		creator.zombiePrefabs = new[] { Zombie("Zombie1"), Zombie("Zombie2") };
 		creator.barrierPrefabs = new[]
 		{
 			Engine.MakePrefab(Barrier("Wall", "barrier", 3f, 2f, 0.5f)),
@@ -202,8 +203,7 @@ public static partial class Scenes
 		GameObject lamp = Obj("StreetLamp", null, 8f, 6f, 60f);
 		lamp.AddComponent<SpotLightEffect>().light = lamp.AddComponent<Light>();
 		GameObject lens = Obj("SunLens");
-		lens.AddComponent<LensEffectControl>().lensMesh = Obj("LensMesh", lens).transform;
-		lens.GetComponent<LensEffectControl>().lensMesh.gameObject.AddComponent<Renderer>();
+		lens.AddComponent<LensEffectControl>().lensMesh = Add<Renderer>("LensMesh", lens).transform;
 		GameObject sky = Obj("Sky");
 		ObjectFollow follow = sky.AddComponent<ObjectFollow>();
 		follow.FollowObject = player.transform;

@@ -1,7 +1,6 @@
 // The scenes, built in code in place of the engine's scene files: each object with the components
 // and references its scripts use. Art and sound are blank placeholders.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;

@@ -69,17 +69,24 @@ namespace UnityEngine
 				}
 		}
 
-		internal static void Call(MonoBehaviour b, string name, object arg = null)
+		/// <summary>The script's own method of that name and argument count, public or not; null if none.</summary>
+		internal static MethodInfo Method(Type type, string name, int argc)
 		{
-			int argc = arg == null ? 0 : 1;
-			var key = (b.GetType(), name, argc);
+			var key = (type, name, argc);
 			if (!methods.TryGetValue(key, out MethodInfo m))
 			{
-				for (Type t = b.GetType(); m == null && t != null; t = t.BaseType)
+				for (Type t = type; m == null && t != null; t = t.BaseType)
 					m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 						.FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argc);
 				methods[key] = m;
 			}
+			return m;
+		}
+
+		internal static void Call(MonoBehaviour b, string name, object arg = null)
+		{
+			int argc = arg == null ? 0 : 1;
+			MethodInfo m = Method(b.GetType(), name, argc);
 			if (m == null) return;
 			try { m.Invoke(b, argc == 0 ? null : new[] { arg }); }
 			catch (TargetInvocationException e)
@@ -103,7 +110,7 @@ namespace UnityEngine
 				List<Transform> tree = go.transform.Subtree(false).ToList();
 				foreach (Transform t in tree)
 					foreach (Component c in t.gameObject.components) c.destroyed = true;
-				foreach (Transform t in tree) Refresh(t.gameObject);
+				Refresh(go);
 				foreach (Transform t in tree)
 				{
 					foreach (MonoBehaviour b in t.gameObject.components.OfType<MonoBehaviour>())
@@ -199,7 +206,7 @@ namespace UnityEngine
 			building = true;
 			try { Scenes[name](); }
 			finally { building = false; }
-			foreach (GameObject go in objects.Skip(first).ToList()) Refresh(go);
+			foreach (GameObject go in objects.Skip(first).Where(g => g.transform.parent == null).ToList()) Refresh(go);
 		}
 
 		internal static void RequestScene(string name) => pendingScene = name;

@@ -116,8 +116,8 @@ namespace UnityEngine
 			return Vector3.Distance(b.ClosestPoint(a.worldCenter), a.worldCenter) <= r;
 		}
 
-		static bool Listens(Collider c) => c.gameObject.components.OfType<MonoBehaviour>()
-			.Any(b => b.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
+		static bool Listens(Collider c) =>
+			c.gameObject.components.OfType<MonoBehaviour>().Any(b => Engine.Method(b.GetType(), "OnTriggerEnter", 1) != null);
 
 		/// <summary>Sends OnTriggerEnter to both sides of each pair that has begun to overlap.</summary>
 		internal static void Step()
