@@ -39,7 +39,7 @@ namespace UnityEngine
 			Time.Reset(); Input.Reset(); Random.InitState(Environment.TickCount);
 			PlayerPrefs.Open(prefsFile); Application.quitRequested = false;
 			Physics.touching.Clear(); Gizmos.lines.Clear();
-			Facebook.FB.Reset(); PlayGameServices.Reset(); GPGManager.Reset();
+			Facebook.FB.Reset(); PlayGameServices.Reset(prefsFile); GPGManager.Reset();
 		}
 
 		/// <summary>The scene's objects, active or not.</summary>

@@ -1,8 +1,11 @@
 // Stand-in for the games-services plug-in (GPGManager, PlayGameServices). authenticate signs in at
 // once and raises the success event; submitScore keeps the best per board; unlockAchievement raises
-// the unlock event, new only the first time; the screens are only noted.
+// the unlock event, new only the first time; the screens are only noted. The best scores and the
+// unlocks are the player's, kept across launches in a file beside the saved values.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 public static class GPGManager
 {
@@ -24,7 +27,27 @@ public static class PlayGameServices
 	/// <summary>The screens shown, in order: "leaderboards" or "achievements".</summary>
 	public static readonly List<string> Shown = new List<string>();
 
-	internal static void Reset() { IsSignedIn = false; Scores.Clear(); Increments.Clear(); Unlocked.Clear(); Shown.Clear(); }
+	static string file;
+
+	/// <summary>The file of the player's scores and unlocks that go with this saved-values file.</summary>
+	public static string FileFor(string prefsFile) => Path.ChangeExtension(prefsFile, ".games.txt");
+
+	internal static void Reset(string prefsFile)
+	{
+		IsSignedIn = false; Scores.Clear(); Increments.Clear(); Unlocked.Clear(); Shown.Clear();
+		file = prefsFile == null ? null : FileFor(prefsFile);
+		if (file == null || !File.Exists(file)) return;
+		foreach (string[] w in File.ReadAllLines(file).Select(l => l.Split(' ')))
+			if (w[0] == "unlocked") Unlocked.Add(w[1]);
+			else Scores[w[1]] = long.Parse(w[2]);
+	}
+
+	static void Save()
+	{
+		if (file == null) return;
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
+		File.WriteAllLines(file, Scores.Select(kv => "score " + kv.Key + " " + kv.Value).Concat(Unlocked.Select(id => "unlocked " + id)));
+	}
 
 	public static void authenticate()
 	{
@@ -38,10 +61,15 @@ public static class PlayGameServices
 	{
 		Scores.TryGetValue(leaderboardId, out long best);
 		Scores[leaderboardId] = Math.Max(best, score);
+		Save();
 	}
 
-	public static void unlockAchievement(string achievementId, bool showsCompletionNotification) =>
-		GPGManager.Unlocked(achievementId, Unlocked.Add(achievementId));
+	public static void unlockAchievement(string achievementId, bool showsCompletionNotification)
+	{
+		bool isNew = Unlocked.Add(achievementId);
+		Save();
+		GPGManager.Unlocked(achievementId, isNew);
+	}
 
 	public static void incrementAchievement(string achievementId, int numSteps)
 	{

@@ -30,7 +30,11 @@ public abstract class GameTest : IDisposable
 
 	static object Copy(object value) => value is IList list ? Activator.CreateInstance(value.GetType(), list) : value;
 
-	public void Dispose() => File.Delete(Prefs);
+	public void Dispose()
+	{
+		File.Delete(Prefs);
+		File.Delete(PlayGameServices.FileFor(Prefs));
+	}
 
 	/// <summary>Starts the game with these saved values ("key=value").</summary>
 	protected void Start(params string[] saved)

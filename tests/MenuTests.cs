@@ -103,6 +103,9 @@ public class MenuTests : GameTest
 		Assert.Equal(100000 + 500 - 35000 - 50000, GameData.getCredit());
 		Do("click ArmoryPanel buyGun");
 		Assert.Equal(100000 + 500 - 35000 - 100000, GameData.getCredit());
+		MainMenu(File.ReadAllLines(Prefs).Append("buyedCredit=100000").ToArray());
+		Do("click MainMenu showArmory", "click ArmoryPanel startGunBuying 5", "click ArmoryPanel buyGun");
+		Assert.Equal(100000 + 500 + 100000 - 35000 - 150000, GameData.getCredit());
 	}
 
 	[Fact]
