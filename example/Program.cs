@@ -154,9 +154,9 @@ public static class Program
 			{
 				if (!Host.Execute(line)) break;
 			}
-			catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException)
+			catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException || e is TargetInvocationException)
 			{
-				Console.WriteLine("? " + e.Message);
+				Console.WriteLine("? " + (e.InnerException ?? e).Message);
 			}
 		}
 		PlayerPrefs.Save();
