@@ -241,6 +241,7 @@ public static partial class Scenes
 		gs.equip2Text = Add<Text>("Equip2Text", sel);
 		gs.moreCratesToggle = Tog("MoreCratesToggle", sel, () => gs.helperToggleClick(2));
 		gs.equip3Text = Add<Text>("Equip3Text", sel);
+		foreach (Text t in new[] { gs.equip1Text, gs.equip2Text, gs.equip3Text }) t.text = "EQUIP";
 		gs.startWithGunToggle.onValueChanged.AddListener(on => gs.toggleChanged(0));
 		gs.moreArmorToggle.onValueChanged.AddListener(on => gs.toggleChanged(1));
 		gs.moreCratesToggle.onValueChanged.AddListener(on => gs.toggleChanged(2));
