@@ -35,8 +35,8 @@ public static class PlayGameServices
 	internal static void Reset(string prefsFile)
 	{
 		IsSignedIn = false; Scores.Clear(); Increments.Clear(); Unlocked.Clear(); Shown.Clear();
-		file = prefsFile == null ? null : FileFor(prefsFile);
-		if (file == null || !File.Exists(file)) return;
+		file = FileFor(prefsFile);
+		if (!File.Exists(file)) return;
 		foreach (string[] w in File.ReadAllLines(file).Select(l => l.Split(' ')))
 			if (w[0] == "unlocked") Unlocked.Add(w[1]);
 			else Scores[w[1]] = long.Parse(w[2]);
