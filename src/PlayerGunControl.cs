@@ -153,6 +153,7 @@ public class PlayerGunControl : MonoBehaviour
 			this.reFireDelayCount += Time.deltaTime;
 			if (this.isFire())
 			{
+				this.fireDelayCount += Time.deltaTime;
 				if (this.reFireDelayCount >= this.reFireDelay)
 				{
 					this.reFireDelayCount = 0f;
@@ -297,10 +298,9 @@ public class PlayerGunControl : MonoBehaviour
 			}
 			if (this.isFireGun)
 			{
-				this.fireDelayCount += Time.deltaTime;
-				// fireDelayCount builds up only while fire is held and is reset on release, which
-				// delays the first shot of a burst by fireDelay.
-				if (this.fireDelayCount >= this.fireDelay)
+				// fireDelayCount builds up each frame while fire is held and is reset on release, which
+				// delays the first shot of a repeat-fire burst by fireDelay; a single shot fires on its press.
+				if (this.fireDelayCount >= this.fireDelay || !this.isRepeatFire)
 				{
 					if (this.bulletPs)
 					{

@@ -221,6 +221,15 @@ public class PlayTests : GameTest
 		Arm(5);
 		Do("key Space 20");
 		Assert.InRange(PlayerGunControl.dispBulletCount, 85, 92);
+
+		// With a fire delay a single shot still fires on its press, and a held repeat fires from the delay on.
+		foreach (GameObject gun in Get<PlayerControl>("Player").gunPrefabs) gun.GetComponent<PlayerGunControl>().fireDelay = 0.2f;
+		Arm(0);
+		Do("key Space 1", "run 1");
+		Assert.Equal(11, PlayerGunControl.dispBulletCount);
+		Arm(5);
+		Do("key Space 9");
+		Assert.Equal(98, PlayerGunControl.dispBulletCount);
 	}
 
 	[Fact]
