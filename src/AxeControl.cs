@@ -41,7 +41,7 @@ public class AxeControl : MonoBehaviour {
         if (Vector3.Distance(pControl.transform.position, other.transform.position) < 3f) {
             pControl.screenBloodPs.Emit(1);
         }
-        GameObject damage2Ps = (GameObject)Instantiate(pControl.damage2PsPrefab,trans.position,Quaternion.LookRotation(pControl.transform.position));
+        GameObject damage2Ps = (GameObject)Instantiate(pControl.damage2PsPrefab,trans.position,Quaternion.LookRotation(pControl.transform.position - trans.position));
         if (other.name.Equals("bel2"))
         {
             isHit = true;

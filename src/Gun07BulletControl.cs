@@ -32,11 +32,11 @@ public class Gun07BulletControl : MonoBehaviour {
        
     if (!isHit) {        
         audioSrc.Play();
-        Instantiate(pControl.explosionPs,trans.position,Quaternion.LookRotation(pControl.transform.position));        
+        Instantiate(pControl.explosionPs,trans.position,Quaternion.LookRotation(pControl.transform.position - trans.position));        
         if (Vector3.Distance(pControl.transform.position, other.transform.position) < 3f) {
             pControl.screenBloodPs.Emit(1);
         }
-        GameObject damage2Ps = (GameObject)Instantiate(pControl.damage2PsPrefab, trans.position, Quaternion.LookRotation(pControl.transform.position));
+        GameObject damage2Ps = (GameObject)Instantiate(pControl.damage2PsPrefab, trans.position, Quaternion.LookRotation(pControl.transform.position - trans.position));
         
             isHit = true;
             isStopMove = true;

@@ -162,8 +162,8 @@ public class PlayerCameraControl : MonoBehaviour
 		this.isCrashed = true;
 		this.crashX = xPos;
 		this.crashCoef = cCoef;
-		// The sideways push from a crash lasts 0.15 s. A new crash within that time starts another
-		// Invoke, and the first one to fire clears the flag.
+		// The sideways push from a crash lasts 0.15 s from the latest crash.
+		base.CancelInvoke("cancelCrashed");
 		base.Invoke("cancelCrashed", 0.15f);
 	}
 

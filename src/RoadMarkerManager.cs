@@ -13,6 +13,7 @@ public class RoadMarkerManager : MonoBehaviour {
             for (int j = 0; j < item.roadMarkers.Length; j++)
             {
                 item.roadMarkers[j].distance = 0;
+                item.roadMarkers[j].isNode = item.roadMarkers[j].connectedMarkers.Length > 0;
             }
 
             // loop entire marker list

@@ -23,7 +23,6 @@ public class WorldTests : GameTest
 		Assert.Equal(13 * 20f + Math.Sqrt(800), group.distance, 2);
 
 		last.connectedMarkers = new Transform[0];
-		last.isNode = false;
 		Get<RoadMarkerManager>("Road").calculateIndexesAndDistances();
 		Assert.Equal(260f, last.distance, 3);
 		Assert.Equal(180f, Yaw(last), 1);
