@@ -116,7 +116,6 @@ public static partial class Scenes
 		{
 			RoadMarker last = groups[g].transform.GetChild(13).GetComponent<RoadMarker>();
 			last.connectedMarkers = new[] { groups[(g + 1) % 4].transform.GetChild(0) };
-			last.isNode = true;
 		}
 		manager.calculateIndexesAndDistances();
 
