@@ -100,20 +100,20 @@ public class PlayerCameraControl : MonoBehaviour
 		this.playerBodyTrans.localPosition = Vector3.zero;
 		this.playerBodyTrans.localRotation = Quaternion.Euler(Vector3.zero);
 		PlayerCameraControl.shiftPos = 0f;
-		int max = UnityEngine.Random.Range(0, this.spawnPoints.Length);
+		int spawnIndex = UnityEngine.Random.Range(0, this.spawnPoints.Length);
 		if (GameStates.currentState == GameState.INTRO)
 		{
-			max = 0;
+			spawnIndex = 0;
 		}
 		this.cam.nearClipPlane = 0.1f;
-		this.trans.localRotation = this.spawnPoints[max].localRotation;
+		this.trans.localRotation = this.spawnPoints[spawnIndex].localRotation;
 		// Starts 10 units behind the spawn point, along its facing, so the player runs into the
 		// first marker instead of starting on it.
-		this.trans.position = this.spawnPoints[max].position + this.spawnPoints[max].TransformDirection(Vector3.back * 10f);
+		this.trans.position = this.spawnPoints[spawnIndex].position + this.spawnPoints[spawnIndex].TransformDirection(Vector3.back * 10f);
 		this.trans.position = new Vector3(this.trans.position.x, 2f, this.trans.position.z);
 		this.followVec = this.trans.position;
-		this.targetRoadMarker = this.spawnPoints[max].GetComponent<RoadMarker>();
-		this.currentRoadMarker = this.spawnPoints[max].GetComponent<RoadMarker>();
+		this.targetRoadMarker = this.spawnPoints[spawnIndex].GetComponent<RoadMarker>();
+		this.currentRoadMarker = this.spawnPoints[spawnIndex].GetComponent<RoadMarker>();
 		this.currentRoadMarkerGroup = this.targetRoadMarker.GetComponentInParent<RoadMarkerGroup>();
 	}
 
@@ -180,12 +180,12 @@ public class PlayerCameraControl : MonoBehaviour
 	{
 		if (PlayerCameraControl.currentState == PlayerCameraControl.State.LIVE)
 		{
-			float num = this.speedCoef * 0.75f;
-			float f = 4f + num;
-			float f2 = 12f + num;
+			float speedBonus = this.speedCoef * 0.75f;
+			float shiftSpeed = 4f + speedBonus;
+			float tiltSpeed = 12f + speedBonus;
 			if (Input.GetKey(KeyCode.D))
 			{
-				PlayerCameraControl.shiftPos += f * Time.deltaTime;
+				PlayerCameraControl.shiftPos += shiftSpeed * Time.deltaTime;
 				if (!this.isCrashed)
 				{
 					this.shiftRot = Mathf.Lerp(this.shiftRot, -20f, 3f * Time.deltaTime);
@@ -193,7 +193,7 @@ public class PlayerCameraControl : MonoBehaviour
 			}
 			else if (Input.GetKey(KeyCode.A))
 			{
-				PlayerCameraControl.shiftPos += -f * Time.deltaTime;
+				PlayerCameraControl.shiftPos += -shiftSpeed * Time.deltaTime;
 				if (!this.isCrashed)
 				{
 					this.shiftRot = Mathf.Lerp(this.shiftRot, 20f, 3f * Time.deltaTime);
@@ -205,7 +205,7 @@ public class PlayerCameraControl : MonoBehaviour
 				{
 				case ControlType.TILT:
 				{
-					PlayerCameraControl.shiftPos += Input.acceleration.x * f2 * Time.deltaTime;
+					PlayerCameraControl.shiftPos += Input.acceleration.x * tiltSpeed * Time.deltaTime;
 					if (!this.isCrashed)
 					{
 						this.shiftRot = Mathf.Lerp(this.shiftRot, Input.acceleration.x * -70f, 3f * Time.deltaTime);
@@ -219,21 +219,21 @@ public class PlayerCameraControl : MonoBehaviour
 						Touch[] touches = Input.touches;
 						for (int i = 0; i < touches.Length; i++)
 						{
-							float num2 = touches[i].position.x / (float)Screen.width;
+							float touchX = touches[i].position.x / Screen.width;
 							// TOUCH1 puts both steering zones on the left: under 15% of the width
 							// steers left and 15–30% steers right. The rest is left for firing in
 							// PlayerGunControl.
-							if (num2 < 0.15)
+							if (touchX < 0.15)
 							{
-								PlayerCameraControl.shiftPos += -f * Time.deltaTime;
+								PlayerCameraControl.shiftPos += -shiftSpeed * Time.deltaTime;
 								if (!this.isCrashed)
 								{
 									this.shiftRot = Mathf.Lerp(this.shiftRot, 20f, 3f * Time.deltaTime);
 								}
 							}
-							else if (num2 >= 0.15 && num2 <= 0.3)
+							else if (touchX >= 0.15 && touchX <= 0.3)
 							{
-								PlayerCameraControl.shiftPos += f * Time.deltaTime;
+								PlayerCameraControl.shiftPos += shiftSpeed * Time.deltaTime;
 								if (!this.isCrashed)
 								{
 									this.shiftRot = Mathf.Lerp(this.shiftRot, -20f, 3f * Time.deltaTime);
@@ -254,20 +254,20 @@ public class PlayerCameraControl : MonoBehaviour
 						Touch[] touches2 = Input.touches;
 						for (int j = 0; j < touches2.Length; j++)
 						{
-							float num3 = touches2[j].position.x / (float)Screen.width;
+							float touchX = touches2[j].position.x / Screen.width;
 							// TOUCH2 steers with the outer edges: under 15% goes left and 85% or
 							// more goes right, leaving the middle for firing.
-							if (num3 < 0.15)
+							if (touchX < 0.15)
 							{
-								PlayerCameraControl.shiftPos += -f * Time.deltaTime;
+								PlayerCameraControl.shiftPos += -shiftSpeed * Time.deltaTime;
 								if (!this.isCrashed)
 								{
 									this.shiftRot = Mathf.Lerp(this.shiftRot, 20f, 3f * Time.deltaTime);
 								}
 							}
-							else if (num3 >= 0.85f)
+							else if (touchX >= 0.85f)
 							{
-								PlayerCameraControl.shiftPos += f * Time.deltaTime;
+								PlayerCameraControl.shiftPos += shiftSpeed * Time.deltaTime;
 								if (!this.isCrashed)
 								{
 									this.shiftRot = Mathf.Lerp(this.shiftRot, -20f, 3f * Time.deltaTime);
@@ -294,12 +294,12 @@ public class PlayerCameraControl : MonoBehaviour
 			{
 				this.shiftHeadRot = Mathf.Lerp(this.shiftHeadRot, 0f, 3f * Time.deltaTime);
 			}
-			float num4 = 7f;
+			float maxShift = 7f;
 			if (!this.currentRoadMarkerGroup.isWideRoad)
 			{
-				num4 = 3f;
+				maxShift = 3f;
 			}
-			PlayerCameraControl.shiftPos = Mathf.Clamp(PlayerCameraControl.shiftPos, -num4, num4);
+			PlayerCameraControl.shiftPos = Mathf.Clamp(PlayerCameraControl.shiftPos, -maxShift, maxShift);
 			this.playerBodyTrans.localRotation = Quaternion.Euler(0f, this.shiftHeadRot, this.shiftRot);
 		}
 	}
@@ -315,11 +315,11 @@ public class PlayerCameraControl : MonoBehaviour
 			this.followVec = Vector3.MoveTowards(this.followVec, this.targetPosition, (this.runSpeed + this.speedCoef) * Time.deltaTime);
 			this.shiftVec = Vector3.Lerp(this.shiftVec, this.currentRoadMarker.transform.TransformDirection(Vector3.right * PlayerCameraControl.shiftPos), 3f * Time.deltaTime);
 			this.trans.position = this.followVec + this.shiftVec;
-			float num = Mathf.Min(this.targetDistance, this.currentRoadMarker.distance);
+			float remaining = Mathf.Min(this.targetDistance, this.currentRoadMarker.distance);
 			// t is the fraction of the current segment already covered. For example, 3 units left
 			// of a 10-unit segment gives t = 0.7. The rotation blends toward the target marker by
 			// this amount.
-			float t = 1f - num / this.currentRoadMarker.distance;
+			float t = 1f - remaining / this.currentRoadMarker.distance;
 			if (this.targetRoadMarker.fastRotate)
 			{
 				if (this.targetDistance < 8f)
@@ -329,8 +329,8 @@ public class PlayerCameraControl : MonoBehaviour
 			}
 			else
 			{
-				Quaternion b = Quaternion.Slerp(this.currentRoadMarker.transform.localRotation, currentTarget.localRotation, t);
-				this.trans.localRotation = Quaternion.Slerp(this.trans.localRotation, b, 6f * Time.deltaTime);
+				Quaternion segmentRotation = Quaternion.Slerp(this.currentRoadMarker.transform.localRotation, currentTarget.localRotation, t);
+				this.trans.localRotation = Quaternion.Slerp(this.trans.localRotation, segmentRotation, 6f * Time.deltaTime);
 			}
 		}
 		else
@@ -341,18 +341,18 @@ public class PlayerCameraControl : MonoBehaviour
 
 	private Transform getCurrentTarget()
 	{
-		Transform transform = this.targetRoadMarker.getTransform();
-		this.targetPosition.x = transform.position.x;
+		Transform markerTransform = this.targetRoadMarker.getTransform();
+		this.targetPosition.x = markerTransform.position.x;
 		this.targetPosition.y = 1.65f;
-		this.targetPosition.z = transform.position.z;
+		this.targetPosition.z = markerTransform.position.z;
 		this.targetDistance = Vector3.Distance(this.followVec, this.targetPosition);
 		// Arrival means within 0.01 units. At the end of a group, or with a 50% chance at any
 		// marker that has connections, the path jumps to the first connected marker's group.
 		// Without connections the group loops back to marker 0.
 		if (this.targetDistance <= 0.01f)
 		{
-			int num = UnityEngine.Random.Range(0, 2);
-			if ((num == 0 || this.targetRoadMarker.index == this.currentRoadMarkerGroup.markerCount - 1) && this.targetRoadMarker.connectedMarkers.Length > 0)
+			int roadId = UnityEngine.Random.Range(0, 2);
+			if ((roadId == 0 || this.targetRoadMarker.index == this.currentRoadMarkerGroup.markerCount - 1) && this.targetRoadMarker.connectedMarkers.Length > 0)
 			{
 				this.currentRoadMarker = this.currentRoadMarkerGroup.roadMarkers[this.targetRoadMarker.index];
 				this.targetRoadMarker = this.targetRoadMarker.connectedMarkers[0].GetComponent<RoadMarker>();
@@ -368,12 +368,12 @@ public class PlayerCameraControl : MonoBehaviour
 				this.currentRoadMarker = this.currentRoadMarkerGroup.roadMarkers[this.targetRoadMarker.index];
 				this.targetRoadMarker = this.currentRoadMarkerGroup.roadMarkers[this.targetRoadMarker.index + 1];
 			}
-			transform = this.targetRoadMarker.getTransform();
-			this.targetPosition.x = transform.position.x;
+			markerTransform = this.targetRoadMarker.getTransform();
+			this.targetPosition.x = markerTransform.position.x;
 			this.targetPosition.y = 1.65f;
-			this.targetPosition.z = transform.position.z;
+			this.targetPosition.z = markerTransform.position.z;
 			this.targetDistance = Vector3.Distance(this.followVec, this.targetPosition);
 		}
-		return transform;
+		return markerTransform;
 	}
 }
