@@ -210,26 +210,26 @@ public class PlayerGunControl : MonoBehaviour
 
 	private bool isFire()
 	{
-		bool flag = false;
+		bool isFiring = false;
 		if (this.isRepeatFire)
 		{
-			flag = Input.GetKey(KeyCode.Space);
-			if (!flag)
+			isFiring = Input.GetKey(KeyCode.Space);
+			if (!isFiring)
 			{
-				flag = this.isTouchToFire();
+				isFiring = this.isTouchToFire();
 			}
 		}
 		else
 		{
-			flag = Input.GetKeyDown(KeyCode.Space);
-			if (!flag)
+			isFiring = Input.GetKeyDown(KeyCode.Space);
+			if (!isFiring)
 			{
 				// Single-shot guns fire only on the first frame of a touch, while repeat-fire guns
 				// fire as long as the touch is held.
-				flag = (this.isTouchToFire() && this.touchPhase == TouchPhase.Began);
+				isFiring = (this.isTouchToFire() && this.touchPhase == TouchPhase.Began);
 			}
 		}
-		return flag;
+		return isFiring;
 	}
 
 	private bool isTouchToFire()
@@ -251,8 +251,8 @@ public class PlayerGunControl : MonoBehaviour
 				Touch[] touches = Input.touches;
 				for (int i = 0; i < touches.Length; i++)
 				{
-					float num = touches[i].position.x / (float)Screen.width;
-					if (num > 0.3)
+					float touchX = touches[i].position.x / Screen.width;
+					if (touchX > 0.3)
 					{
 						this.touchPhase = touches[i].phase;
 						return true;
@@ -266,8 +266,8 @@ public class PlayerGunControl : MonoBehaviour
 				Touch[] touches2 = Input.touches;
 				for (int j = 0; j < touches2.Length; j++)
 				{
-					float num2 = touches2[j].position.x / (float)Screen.width;
-					if (num2 > 0.3 && num2 < 0.85f)
+					float touchX = touches2[j].position.x / Screen.width;
+					if (touchX > 0.3 && touchX < 0.85f)
 					{
 						this.touchPhase = touches2[j].phase;
 						return true;
@@ -354,19 +354,19 @@ public class PlayerGunControl : MonoBehaviour
 
 	private void shootControl(int shootInx)
 	{
-		Vector3 b = Vector3.right * UnityEngine.Random.Range(-this.bulletXShiftCoef, this.bulletXShiftCoef);
-		Vector3 b2 = Vector3.up * UnityEngine.Random.Range(-this.bulletYShiftCoef, this.bulletYShiftCoef);
+		Vector3 xShift = Vector3.right * UnityEngine.Random.Range(-this.bulletXShiftCoef, this.bulletXShiftCoef);
+		Vector3 yShift = Vector3.up * UnityEngine.Random.Range(-this.bulletYShiftCoef, this.bulletYShiftCoef);
 		RaycastHit raycastHit;
 		// Cast from 0.3 units below the player with radius 0.25, so near misses still hit. Only
 		// the zombie layer is checked.
-		if (Physics.SphereCast(this.parentTrans.position + Vector3.down * 0.3f, 0.25f, this.parentTrans.TransformDirection(Vector3.forward + b + b2), out raycastHit, this.bulletDistance, this.zombielayerMask))
+		if (Physics.SphereCast(this.parentTrans.position + Vector3.down * 0.3f, 0.25f, this.parentTrans.TransformDirection(Vector3.forward + xShift + yShift), out raycastHit, this.bulletDistance, this.zombielayerMask))
 		{
 			if (raycastHit.distance < 3f && shootInx == 0)
 			{
 				this.screenBloodPs.Emit(1);
 			}
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.pControl.damagePsPrefab, raycastHit.point, Quaternion.LookRotation(raycastHit.normal));
-			gameObject.transform.parent = raycastHit.transform;
+			GameObject damagePs = (GameObject)UnityEngine.Object.Instantiate(this.pControl.damagePsPrefab, raycastHit.point, Quaternion.LookRotation(raycastHit.normal));
+			damagePs.transform.parent = raycastHit.transform;
 			if (raycastHit.transform.root.GetComponent<ZombieControl>())
 			{
 				if (this.isFireGun)
@@ -390,8 +390,8 @@ public class PlayerGunControl : MonoBehaviour
 		{
 			this.bulletCount++;
 			PlayerGunControl.dispBulletCount = this.maxBulletCount + this.extraBullet - this.bulletCount;
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.pControl.damage2PsPrefab, raycastHit.point, Quaternion.LookRotation(raycastHit.normal));
-			gameObject.transform.parent = raycastHit.transform;
+			GameObject damagePs = (GameObject)UnityEngine.Object.Instantiate(this.pControl.damage2PsPrefab, raycastHit.point, Quaternion.LookRotation(raycastHit.normal));
+			damagePs.transform.parent = raycastHit.transform;
 			if (raycastHit.transform.root.GetComponent<ZombieControl>())
 			{
 				raycastHit.transform.root.GetComponent<ZombieControl>().killControl();
@@ -407,8 +407,8 @@ public class PlayerGunControl : MonoBehaviour
 		}
 		this.bulletCount++;
 		PlayerGunControl.dispBulletCount = this.maxBulletCount + this.extraBullet - this.bulletCount;
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.throwableGunPrefab, this.throwPoint.position, Quaternion.identity);
-		gameObject.transform.rotation = this.pControl.transform.rotation;
+		GameObject thrownGun = (GameObject)UnityEngine.Object.Instantiate(this.throwableGunPrefab, this.throwPoint.position, Quaternion.identity);
+		thrownGun.transform.rotation = this.pControl.transform.rotation;
 	}
 
 	public void playLoadClip()
