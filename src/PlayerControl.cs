@@ -81,7 +81,7 @@ public class PlayerControl : MonoBehaviour
 		}
 	}
 
-	private void initDynigHands()
+	private void initDyingHands()
 	{
 		this.DestroyGun();
 		this.currentGun = (GameObject)UnityEngine.Object.Instantiate(this.dyingHandsPrefab, Vector3.zero, Quaternion.identity);
@@ -175,11 +175,11 @@ public class PlayerControl : MonoBehaviour
 	private void barrierCrashControl(Collider other)
 	{
 		this.crashPos = -1f;
-		Vector3 vector = this.trans.InverseTransformPoint(other.transform.position);
+		Vector3 localPos = this.trans.InverseTransformPoint(other.transform.position);
 		// The side is taken from the sign of the barrier's local x: a barrier on the left pushes
 		// right (+1), and one on the right pushes left (-1).
-		float num = vector.x / vector.magnitude;
-		if (num < 0f)
+		float side = localPos.x / localPos.magnitude;
+		if (side < 0f)
 		{
 			this.crashPos = 1f;
 		}
@@ -199,7 +199,7 @@ public class PlayerControl : MonoBehaviour
 			// times, and ends the game at 4.5 s.
 			if (PlayerCameraControl.currentState == PlayerCameraControl.State.LIVE)
 			{
-				this.initDynigHands();
+				this.initDyingHands();
 				PlayerCameraControl.currentState = PlayerCameraControl.State.DIE;
 				if (this.playerBodyAnim.isPlaying)
 				{
@@ -209,9 +209,9 @@ public class PlayerControl : MonoBehaviour
 				this.breathAudioSrc.Stop();
 				this.screamAudioSrc.Play();
 				other.transform.root.GetComponent<ZombieControl>().eat();
-				Vector3 vector = this.trans.position + this.trans.TransformDirection(Vector3.forward * 0.48f);
-				vector.y = -0.25f;
-				other.transform.root.position = vector;
+				Vector3 zombiePos = this.trans.position + this.trans.TransformDirection(Vector3.forward * 0.48f);
+				zombiePos.y = -0.25f;
+				other.transform.root.position = zombiePos;
 				other.transform.root.LookAt(this.trans);
 				other.transform.root.Rotate(Vector3.right * 60f);
 				base.Invoke("addScreenBlood", 2f);
