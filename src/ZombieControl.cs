@@ -140,8 +140,8 @@ public class ZombieControl : MonoBehaviour {
 			Vector3 relative = trans.InverseTransformPoint(tempVector);
 			// relative.x/magnitude is the sine of the side angle (-1..1), so turning is at most 5
 			// degrees per frame.
-			float angle =(float)(relative.x/relative.magnitude)*5f;
-			trans.Rotate(0f, (float)(angle), 0f, Space.World);
+			float angle =(relative.x/relative.magnitude)*5f;
+			trans.Rotate(0f, angle, 0f, Space.World);
 		}
 	}
 	
@@ -159,7 +159,7 @@ public class ZombieControl : MonoBehaviour {
 			if(Random.Range(0,3)==0)
 			{
 				Vector3 relative = trans.InverseTransformPoint(playerPos);
-				float angle = (float)(relative.x/relative.magnitude);
+				float angle = relative.x/relative.magnitude;
 				if(Mathf.Abs(angle) < 0.025f)
 				{
 					anim.SetInteger("RunId", Random.Range(0,2));
@@ -205,7 +205,7 @@ public class ZombieControl : MonoBehaviour {
 			else
 			{
 				Vector3 relative = trans.InverseTransformPoint(playerPos);
-				float angle = (float)(relative.x/relative.magnitude);
+				float angle = relative.x/relative.magnitude;
 				if(Mathf.Abs(angle) > 0.009f)
 				{
 					anim.SetInteger("AttackId", (int)Mathf.Sign(angle) );
@@ -313,7 +313,7 @@ public class ZombieControl : MonoBehaviour {
 		//damagePos in local coordinates
 		Vector3 relative = trans.InverseTransformPoint(damagePos);
 		//x is x position of damagePos in local coordinates of zombie
-		float relativeX = (float)(relative.x/relative.magnitude);
+		float relativeX = relative.x/relative.magnitude;
 		
 		float damagePosY = damagePos.y;
 		
