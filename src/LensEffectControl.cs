@@ -15,18 +15,18 @@ public class LensEffectControl : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		lensRenderer = lensMesh.GetComponent<Renderer>() as Renderer;
+		lensRenderer = lensMesh.GetComponent<Renderer>();
 		trans = transform;
 		camTrans = GameObject.FindGameObjectWithTag("Player").transform;
 	}
 	
 	// Update is called once per frame
 	void Update () {
-		Quaternion quatenion1 = Quaternion.Euler(camTrans.eulerAngles);
-		Quaternion quatenion2 = Quaternion.Euler(trans.eulerAngles);
+		Quaternion camRotation = Quaternion.Euler(camTrans.eulerAngles);
+		Quaternion lensRotation = Quaternion.Euler(trans.eulerAngles);
 		
 		// Absolute dot of the two rotations: 1 when aligned, lower as they turn apart.
-		float m = Mathf.Abs(Quaternion.Dot(quatenion1, quatenion2));
+		float m = Mathf.Abs(Quaternion.Dot(camRotation, lensRotation));
 		
 		float high = 1f/(1f-0.85f);
 		// Maps m from 0.85..1 to alpha 0..1, and below 0.85 to zero; for example m = 0.925 gives
