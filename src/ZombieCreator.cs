@@ -57,11 +57,11 @@ public class ZombieCreator : MonoBehaviour {
 
     private GameObject Spawn(GameObject original, Vector3 position, Quaternion rotation)
     { 
-        int o = original.name.GetHashCode();
+        int hash = original.name.GetHashCode();
         GameObject obj = null;
         for (int i = 0; i < hashList.Count;i++ )
         {   
-            if (hashList[i] == o && loadedZombieList[i].activeSelf == false) {
+            if (hashList[i] == hash && loadedZombieList[i].activeSelf == false) {
                 obj = loadedZombieList[i];
                 obj.transform.position = position;
                 obj.transform.rotation = rotation;
@@ -82,11 +82,11 @@ public class ZombieCreator : MonoBehaviour {
 
     private GameObject BarrierSpawn(GameObject original, Vector3 position, Quaternion rotation)
     {
-        int o = original.name.GetHashCode();
+        int hash = original.name.GetHashCode();
         GameObject obj = null;
         for (int i = 0; i < barrierHashList.Count; i++)
         {
-            if (barrierHashList[i] == o && loadedBarrierList[i].activeSelf == false)
+            if (barrierHashList[i] == hash && loadedBarrierList[i].activeSelf == false)
             {
                 obj = loadedBarrierList[i];
                 obj.transform.position = position;
@@ -258,8 +258,8 @@ public class ZombieCreator : MonoBehaviour {
         {
             if (updateIndex < zombieControls.Count && loadedZombieList[updateIndex].activeSelf)
             {
-                float tfod = getTargetFrontOfDistance(trans, loadedZombieList[updateIndex].transform.position);
-                if (tfod < -5f)
+                float frontDistance = getTargetFrontOfDistance(trans, loadedZombieList[updateIndex].transform.position);
+                if (frontDistance < -5f)
                 {
                     loadedZombieList[updateIndex].SetActive(false);
                 }
@@ -285,8 +285,8 @@ public class ZombieCreator : MonoBehaviour {
         {
             if (barrierUpdateIndex < loadedBarrierList.Count && loadedBarrierList[barrierUpdateIndex].activeSelf)
             {
-                float tfod = getTargetFrontOfDistance(trans, loadedBarrierList[barrierUpdateIndex].transform.position);
-                if (tfod < -2f)
+                float frontDistance = getTargetFrontOfDistance(trans, loadedBarrierList[barrierUpdateIndex].transform.position);
+                if (frontDistance < -2f)
                 {
                     loadedBarrierList[barrierUpdateIndex].SetActive(false);
                 }
