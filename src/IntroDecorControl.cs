@@ -5,7 +5,7 @@ public class IntroDecorControl : MonoBehaviour {
 	public Light light;
 	private float count;
 	private float lightTimeOut=0.1f;
-	private float i=6f;
+	private float targetIntensity=6f;
 	
 	// Update is called once per frame
 	void Update () {
@@ -16,8 +16,8 @@ public class IntroDecorControl : MonoBehaviour {
 		{
 			count = 0;
 			lightTimeOut = Random.Range(0.025f, 0.1f);
-			i = Random.Range(3f, 6.5f);
+			targetIntensity = Random.Range(3f, 6.5f);
 		}
-		light.intensity = Mathf.Lerp(light.intensity, i, 20f * Time.deltaTime);
+		light.intensity = Mathf.Lerp(light.intensity, targetIntensity, 20f * Time.deltaTime);
 	}
 }
