@@ -42,7 +42,7 @@ public class GooglePlusHelper : MonoBehaviour {
         GameData.isSocialLogin = true;
         if (!GameData.isSocialEnabled)
         {
-            PlayGameServices.submitScore(LEADERBOARD, (long)GameData.bestScore);
+            PlayGameServices.submitScore(LEADERBOARD, GameData.bestScore);
             GameData.isSocialEnabled = true;
             GameData.save();
             if (OnFirstLogin != null) OnFirstLogin(true);
