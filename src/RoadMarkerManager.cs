@@ -13,6 +13,7 @@ public class RoadMarkerManager : MonoBehaviour {
             for (int j = 0; j < item.roadMarkers.Length; j++)
             {
                 item.roadMarkers[j].distance = 0;
+                // update node state (check it has any node list), before the last marker reads it below
                 item.roadMarkers[j].isNode = item.roadMarkers[j].connectedMarkers.Length > 0;
             }
 
@@ -57,10 +58,6 @@ public class RoadMarkerManager : MonoBehaviour {
                     // update total distance
                     item.distance += item.roadMarkers[j].distance;
                 }
-
-                // update node state (check it has any node list)
-                if (item.roadMarkers[j].connectedMarkers.Length > 0)
-                    item.roadMarkers[j].isNode = true;
 
                 item.roadMarkers[j].index = j;
             }
