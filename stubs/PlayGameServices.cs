@@ -42,12 +42,8 @@ public static class PlayGameServices
 			else Scores[w[1]] = long.Parse(w[2]);
 	}
 
-	static void Save()
-	{
-		if (file == null) return;
-		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-		File.WriteAllLines(file, Scores.Select(kv => "score " + kv.Key + " " + kv.Value).Concat(Unlocked.Select(id => "unlocked " + id)));
-	}
+	static void Save() =>
+		UnityEngine.PlayerPrefs.WriteLines(file, Scores.Select(kv => "score " + kv.Key + " " + kv.Value).Concat(Unlocked.Select(id => "unlocked " + id)));
 
 	public static void authenticate()
 	{

@@ -117,11 +117,14 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out int v) ? v : defaultValue;
 		public static void SetInt(string key, int value) => values[key] = value;
 
-		public static void Save()
+		public static void Save() => WriteLines(file, values.Select(kv => kv.Key + "=" + kv.Value));
+
+		/// <summary>Writes a saved-values file, and the folder it goes in; nothing when no file is open.</summary>
+		internal static void WriteLines(string path, IEnumerable<string> lines)
 		{
-			if (file == null) return;
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-			File.WriteAllLines(file, values.Select(kv => kv.Key + "=" + kv.Value));
+			if (path == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+			File.WriteAllLines(path, lines);
 		}
 	}
 
